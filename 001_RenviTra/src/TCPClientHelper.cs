@@ -288,8 +288,8 @@ namespace RenviTra
         }
 
         /// <summary>
-        /// The event is raised before reconnect state changes, so listeners see every status,
-        /// including transient ones.
+        /// The event is raised after the connection state is updated, so a listener can send at
+        /// once on connect. Listeners see every status, including transient ones.
         /// </summary>
         void myClient_SocketStatusChange(TCPClient myTCPClient, SocketStatus clientSocketStatus)
         {
@@ -297,10 +297,6 @@ namespace RenviTra
             {
                 crestronLog.PrintLine("------TCP/IP client statue_changed: {0}, socketConnected is: {1}, socketEnable is: {2}, reconnecting is: {3}",
                     clientSocketStatus.ToString(), socketConnected, SocketEnable, reconnecting);
-
-                // delegate
-                if (ConnectionStatus != null)
-                    ConnectionStatus(clientSocketStatus);
 
                 //connected
                 if (clientSocketStatus == SocketStatus.SOCKET_STATUS_CONNECTED)
@@ -337,6 +333,10 @@ namespace RenviTra
                             startReconnect();
                     }
                 }
+
+                // delegate
+                if (ConnectionStatus != null)
+                    ConnectionStatus(clientSocketStatus);
             }
             catch (Exception ex)
             {
