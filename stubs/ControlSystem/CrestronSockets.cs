@@ -2,7 +2,7 @@
 // System.Net.Sockets that reports each change of its status.
 using System;
 using System.Net.Sockets;
-using System.Threading.Tasks;
+using System.Threading;
 
 namespace Crestron.SimplSharp.CrestronSockets
 {
@@ -42,12 +42,12 @@ namespace Crestron.SimplSharp.CrestronSockets
             var attempt = new Socket(SocketType.Stream, ProtocolType.Tcp);
             lock (sync)
                 socket = attempt;
-            Task.Run(async () =>
+            RunOnOwnThread(() =>
             {
                 var result = SocketStatus.SOCKET_STATUS_CONNECTED;
                 try
                 {
-                    await attempt.ConnectAsync(AddressClientConnectedTo, PortNumber);
+                    attempt.Connect(AddressClientConnectedTo, PortNumber);
                 }
                 catch (Exception)
                 {
@@ -61,12 +61,12 @@ namespace Crestron.SimplSharp.CrestronSockets
         public void ReceiveDataAsync(TCPClientReceiveCallback callback)
         {
             Socket current = socket;
-            Task.Run(async () =>
+            RunOnOwnThread(() =>
             {
                 int count = 0;
                 try
                 {
-                    count = await current.ReceiveAsync(IncomingDataBuffer, SocketFlags.None);
+                    count = current.Receive(IncomingDataBuffer);
                 }
                 catch (Exception)
                 {
@@ -99,6 +99,15 @@ namespace Crestron.SimplSharp.CrestronSockets
         {
             SocketStatusChange = null;
             DisconnectFromServer();
+        }
+
+        /// <summary>
+        /// The socket's own threads, as on the control system, so that a busy thread pool does not
+        /// hold back a receive until two replies run together.
+        /// </summary>
+        static void RunOnOwnThread(ThreadStart work)
+        {
+            new Thread(work) { IsBackground = true }.Start();
         }
 
         /// <summary>
