@@ -17,7 +17,7 @@ namespace Tests
             var helper = new TcpClientHelper(100);
 
             helper.Connect("127.0.0.1", port);
-            Socket board = listener.AcceptSocket();
+            listener.AcceptSocket();
             Assert.True(SpinWait.SpinUntil(() => helper.socketConnected, 3000));
             helper.Disconnect();
             Thread.Sleep(500);
