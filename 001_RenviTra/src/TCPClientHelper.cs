@@ -54,11 +54,13 @@ namespace RenviTra
             try
             {
                 // A repeated Connect drops the old client so its status events stop feeding this
-                // helper.
+                // helper, and the new client starts its own receive loop.
                 if (myClient != null)
                 {
+                    myClient.SocketStatusChange -= myClient_SocketStatusChange;
                     myClient.Dispose();
                     myClient = null;
+                    socketConnected = false;
                 }
 
                 myClient = new TCPClient();
@@ -99,7 +101,9 @@ namespace RenviTra
                 {
                     SocketEnable = false;
                     // SocketEnable is cleared first, so the status change this causes does not
-                    // start a reconnect.
+                    // start a reconnect, and a reconnect timer that is running is stopped.
+                    if (reconnectTimer != null)
+                        reconnectTimer.Stop();
                     myClient.DisconnectFromServer();
                 }
                 catch (Exception ex)
@@ -155,8 +159,8 @@ namespace RenviTra
 
                 //start timer
                 if (reconnectTimer != null)
-                    reconnectTimer.Stop();
-                // The old timer is stopped before it is replaced, so only one timer fires
+                    reconnectTimer.Dispose();
+                // The old timer is disposed before it is replaced, so only one timer fires
                 // reconnects.
                 reconnectTimer = new CTimer(reconnectTimerCall, 0);
                 // The first attempt comes one interval after the drop, then one every interval

@@ -47,6 +47,11 @@ namespace Crestron.SimplSharp
         {
             timer.Change(Timeout.Infinite, Timeout.Infinite);
         }
+
+        public void Dispose()
+        {
+            timer.Dispose();
+        }
     }
 
     public static class CrestronInvoke
