@@ -85,7 +85,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J1_ConnectReadsRelayAndInputStates()
+        public void ConnectReadsRelayAndInputStates()
         {
             Connect("RELAY-STATE-255,1,5,OK", "RELAY-GET_INPUT-255,0,2,OK");
 
@@ -99,7 +99,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J2_LinkLossReconnectsAndDropsCommandsWhileDown()
+        public void LinkLossReconnectsAndDropsCommandsWhileDown()
         {
             Connect();
             board.Close();
@@ -112,7 +112,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J3_RelayOnAndOffSetFeedbackFromReply()
+        public void RelayOnAndOffSetFeedbackFromReply()
         {
             Connect();
 
@@ -128,7 +128,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J4_ToggleSendsKeyAndInvertsFeedbackAtOnce()
+        public void ToggleSendsKeyAndInvertsFeedbackAtOnce()
         {
             Connect();
 
@@ -139,7 +139,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J5_AllRelaysOnAndOff()
+        public void AllRelaysOnAndOff()
         {
             Connect();
 
@@ -150,7 +150,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J6_AnalogOutSetsFeedbackFromReply()
+        public void AnalogOutSetsFeedbackFromReply()
         {
             Connect();
 
@@ -166,7 +166,7 @@ namespace Tests
         [InlineData("TIMEOUT", "IR_LEARN_TIMEOUT")]
         [InlineData("ERROR", "IR_LEARN_ERROR")]
         [InlineData("BUSY", "IR_LEARN_OK")]
-        public void J7_IrLearnPulsesTheOutcome(string result, string pulsed)
+        public void IrLearnPulsesTheOutcome(string result, string pulsed)
         {
             Connect();
             var seen = new List<string>();
@@ -185,7 +185,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J8_IrSendAndDelete()
+        public void IrSendAndDelete()
         {
             Connect();
 
@@ -197,7 +197,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J9_BoardReportsSetFeedback()
+        public void BoardReportsSetFeedback()
         {
             Connect();
 
