@@ -194,7 +194,7 @@ namespace RenviTra
                     // Encoding.Default is used here, while MainProg sends ASCII bytes through the
                     // byte[] overload.
                     byte[] bytes = Encoding.Default.GetBytes(s);
-                    SocketErrorCodes status = myClient.SendData(bytes, 0, bytes.Length);
+                    myClient.SendData(bytes, 0, bytes.Length);
                 }
             }
             catch (Exception ex)
@@ -211,7 +211,7 @@ namespace RenviTra
             {
                 if (myClient.ClientStatus == SocketStatus.SOCKET_STATUS_CONNECTED)
                 {
-                    SocketErrorCodes status = myClient.SendData(b, 0, b.Length);
+                    myClient.SendData(b, 0, b.Length);
                 }
                 else
                     ErrorLog.Error("------Error when TCP/IP send info: socket not connected");

@@ -87,7 +87,7 @@ namespace UserModule_SYROTEC_CTRL
                 __context__.SourceCodeLine = 56;
                 // The connected state is passed straight through before any refresh, so CONNECTED
                 // also drops when the link is lost.
-                CONNECTED . Value = (ushort) ( CONNECTION ) ; 
+                CONNECTED . Value = CONNECTION ; 
                 __context__.SourceCodeLine = 57;
                 if ( Functions.TestForTrue  ( ( CONNECTION)  ) ) 
                     {
@@ -96,7 +96,7 @@ namespace UserModule_SYROTEC_CTRL
                     // matches the board. The 200 ms pause spaces the two requests apart.
                     SYROTEC . ReadAllDo ( ) ; 
                     __context__.SourceCodeLine = 60;
-                    Functions.Delay (  (int) ( 200 ) ) ; 
+                    Functions.Delay (  200 ) ; 
                     __context__.SourceCodeLine = 61;
                     SYROTEC . ReadAllDi ( ) ; 
                     } 
@@ -116,27 +116,27 @@ namespace UserModule_SYROTEC_CTRL
         SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
         
         __context__.SourceCodeLine = 68;
-        LEN = (ushort) ( RET.Count ) ; 
+        LEN = RET.Count ; 
         __context__.SourceCodeLine = 69;
         // Sixteen bytes of eight bits fill the 128 DI_FB outputs. A longer reply is cut to its
         // first 16 bytes so that (I * 8) + J + 1 never passes 128.
         if ( Functions.TestForTrue  ( ( Functions.BoolToInt (LEN * 8 > 128))  ) ) 
             {
             __context__.SourceCodeLine = 70;
-            LEN = (ushort) ( 16 ) ; 
+            LEN = 16 ; 
             } 
         
         __context__.SourceCodeLine = 71;
         // The loop runs over bytes 0 to LEN - 1, and the inner loop always covers all eight bits
         // of each byte.
         ushort __FN_FOREND_VAL__1 = (ushort)(LEN - 1); 
-        int __FN_FORSTEP_VAL__1 = (int)1; 
-        for ( I  = (ushort) ( 0 ) ; (__FN_FORSTEP_VAL__1 > 0)  ? ( (I  >= 0) && (I  <= __FN_FOREND_VAL__1) ) : ( (I  <= 0) && (I  >= __FN_FOREND_VAL__1) ) ; I  += (ushort)__FN_FORSTEP_VAL__1) 
+        int __FN_FORSTEP_VAL__1 = 1; 
+        for ( I  = 0 ; (__FN_FORSTEP_VAL__1 > 0)  ? ( (I  >= 0) && (I  <= __FN_FOREND_VAL__1) ) : ( (I  <= 0) && (I  >= __FN_FOREND_VAL__1) ) ; I  += (ushort)__FN_FORSTEP_VAL__1) 
             { 
             __context__.SourceCodeLine = 73;
-            ushort __FN_FOREND_VAL__2 = (ushort)(7); 
-            int __FN_FORSTEP_VAL__2 = (int)1; 
-            for ( J  = (ushort) ( 0 ) ; (__FN_FORSTEP_VAL__2 > 0)  ? ( (J  >= 0) && (J  <= __FN_FOREND_VAL__2) ) : ( (J  <= 0) && (J  >= __FN_FOREND_VAL__2) ) ; J  += (ushort)__FN_FORSTEP_VAL__2) 
+            ushort __FN_FOREND_VAL__2 = 7; 
+            int __FN_FORSTEP_VAL__2 = 1; 
+            for ( J  = 0 ; (__FN_FORSTEP_VAL__2 > 0)  ? ( (J  >= 0) && (J  <= __FN_FOREND_VAL__2) ) : ( (J  <= 0) && (J  >= __FN_FOREND_VAL__2) ) ; J  += (ushort)__FN_FORSTEP_VAL__2) 
                 { 
                 __context__.SourceCodeLine = 75;
                 DI_FB [ (I * 8) + J + 1] . Value = (ushort) ( (RET.Data[I] & (1 << J)) ) ; 
@@ -161,25 +161,25 @@ namespace UserModule_SYROTEC_CTRL
         SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
         
         __context__.SourceCodeLine = 83;
-        LEN = (ushort) ( RET.Count ) ; 
+        LEN = RET.Count ; 
         __context__.SourceCodeLine = 84;
         // Any reply longer than 16 bytes is cut to 16 so that the bit-to-output mapping stays
         // within the 128 DO_FB outputs.
         if ( Functions.TestForTrue  ( ( Functions.BoolToInt (LEN * 8 > 128))  ) ) 
             {
             __context__.SourceCodeLine = 85;
-            LEN = (ushort) ( 16 ) ; 
+            LEN = 16 ; 
             } 
         
         __context__.SourceCodeLine = 86;
         ushort __FN_FOREND_VAL__1 = (ushort)(LEN - 1); 
-        int __FN_FORSTEP_VAL__1 = (int)1; 
-        for ( I  = (ushort) ( 0 ) ; (__FN_FORSTEP_VAL__1 > 0)  ? ( (I  >= 0) && (I  <= __FN_FOREND_VAL__1) ) : ( (I  <= 0) && (I  >= __FN_FOREND_VAL__1) ) ; I  += (ushort)__FN_FORSTEP_VAL__1) 
+        int __FN_FORSTEP_VAL__1 = 1; 
+        for ( I  = 0 ; (__FN_FORSTEP_VAL__1 > 0)  ? ( (I  >= 0) && (I  <= __FN_FOREND_VAL__1) ) : ( (I  <= 0) && (I  >= __FN_FOREND_VAL__1) ) ; I  += (ushort)__FN_FORSTEP_VAL__1) 
             { 
             __context__.SourceCodeLine = 88;
-            ushort __FN_FOREND_VAL__2 = (ushort)(7); 
-            int __FN_FORSTEP_VAL__2 = (int)1; 
-            for ( J  = (ushort) ( 0 ) ; (__FN_FORSTEP_VAL__2 > 0)  ? ( (J  >= 0) && (J  <= __FN_FOREND_VAL__2) ) : ( (J  <= 0) && (J  >= __FN_FOREND_VAL__2) ) ; J  += (ushort)__FN_FORSTEP_VAL__2) 
+            ushort __FN_FOREND_VAL__2 = 7; 
+            int __FN_FORSTEP_VAL__2 = 1; 
+            for ( J  = 0 ; (__FN_FORSTEP_VAL__2 > 0)  ? ( (J  >= 0) && (J  <= __FN_FOREND_VAL__2) ) : ( (J  <= 0) && (J  >= __FN_FOREND_VAL__2) ) ; J  += (ushort)__FN_FORSTEP_VAL__2) 
                 { 
                 __context__.SourceCodeLine = 90;
                 DO_FB [ (I * 8) + J + 1] . Value = (ushort) ( (RET.Data[I] & (1 << J)) ) ; 
@@ -203,23 +203,23 @@ namespace UserModule_SYROTEC_CTRL
         SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
         
         __context__.SourceCodeLine = 98;
-        LEN = (ushort) ( RET.Count ) ; 
+        LEN = RET.Count ; 
         __context__.SourceCodeLine = 99;
         // There are only 64 AI_FB outputs, so any analog values past the 64th are dropped.
         if ( Functions.TestForTrue  ( ( Functions.BoolToInt (LEN > 64))  ) ) 
             {
             __context__.SourceCodeLine = 100;
-            LEN = (ushort) ( 64 ) ; 
+            LEN = 64 ; 
             } 
         
         __context__.SourceCodeLine = 101;
-        ushort __FN_FOREND_VAL__1 = (ushort)(LEN); 
-        int __FN_FORSTEP_VAL__1 = (int)1; 
-        for ( I  = (ushort) ( 1 ) ; (__FN_FORSTEP_VAL__1 > 0)  ? ( (I  >= 1) && (I  <= __FN_FOREND_VAL__1) ) : ( (I  <= 1) && (I  >= __FN_FOREND_VAL__1) ) ; I  += (ushort)__FN_FORSTEP_VAL__1) 
+        ushort __FN_FOREND_VAL__1 = LEN; 
+        int __FN_FORSTEP_VAL__1 = 1; 
+        for ( I  = 1 ; (__FN_FORSTEP_VAL__1 > 0)  ? ( (I  >= 1) && (I  <= __FN_FOREND_VAL__1) ) : ( (I  <= 1) && (I  >= __FN_FOREND_VAL__1) ) ; I  += (ushort)__FN_FORSTEP_VAL__1) 
             { 
             __context__.SourceCodeLine = 102;
             // AI_FB is indexed from 1 while RET.Data is indexed from 0, so AI_FB[1] takes Data[0].
-            AI_FB [ I] . Value = (ushort) ( RET.Data[I - 1] ) ; 
+            AI_FB [ I] . Value = RET.Data[I - 1] ; 
             __context__.SourceCodeLine = 101;
             } 
         
@@ -241,11 +241,11 @@ namespace UserModule_SYROTEC_CTRL
         __context__.SourceCodeLine = 109;
         // The packet type is compared as text, so these branches only match when the type's name
         // is exactly "DI", "DO", "AO" or "IRLEARN". Any other type is ignored.
-        TYP  = (CrestronString) ( DATA . PacketType.ToString() ) ; 
+        TYP  = (CrestronString) ( DATA . PacketType ) ; 
         __context__.SourceCodeLine = 110;
-        IND = (ushort) ( DATA . Loop ) ; 
+        IND = DATA . Loop ; 
         __context__.SourceCodeLine = 111;
-        VAL = (ushort) ( DATA . Value ) ; 
+        VAL = DATA . Value ; 
         __context__.SourceCodeLine = 112;
         if ( Functions.TestForTrue  ( ( Functions.BoolToInt ( TYP  ==  "DI" ))  ) ) 
             {
@@ -254,7 +254,7 @@ namespace UserModule_SYROTEC_CTRL
             if ( Functions.TestForTrue  ( ( Functions.BoolToInt (IND <= 128))  ) ) 
                 {
                 __context__.SourceCodeLine = 115;
-                DI_FB [ IND] . Value = (ushort) ( VAL ) ; 
+                DI_FB [ IND] . Value = VAL ; 
                 }
             
             } 
@@ -268,7 +268,7 @@ namespace UserModule_SYROTEC_CTRL
                 if ( Functions.TestForTrue  ( ( Functions.BoolToInt (IND <= 128))  ) ) 
                     {
                     __context__.SourceCodeLine = 120;
-                    DO_FB [ IND] . Value = (ushort) ( VAL ) ; 
+                    DO_FB [ IND] . Value = VAL ; 
                     }
                 
                 } 
@@ -284,7 +284,7 @@ namespace UserModule_SYROTEC_CTRL
                     if ( Functions.TestForTrue  ( ( Functions.BoolToInt (IND <= 32))  ) ) 
                         {
                         __context__.SourceCodeLine = 125;
-                        AO_FB [ IND] . Value = (ushort) ( VAL ) ; 
+                        AO_FB [ IND] . Value = VAL ; 
                         }
                     
                     } 
@@ -298,7 +298,7 @@ namespace UserModule_SYROTEC_CTRL
                         // For an infrared learn result, Loop carries the code mark and Value
                         // carries the outcome. The mark is published before the outcome pulse so
                         // that it is already set when the pulse is seen.
-                        IR_MARK_FB  .Value = (ushort) ( IND ) ; 
+                        IR_MARK_FB  .Value = IND ; 
                         __context__.SourceCodeLine = 130;
                         // The outcomes are mapped as 0 for success, 1 for timeout and 2 for error.
                         // Any other value updates only IR_MARK_FB and pulses nothing.
@@ -348,7 +348,7 @@ namespace UserModule_SYROTEC_CTRL
             SplusExecutionContext __context__ = SplusThreadStartCode(__SignalEventArg__);
             __context__.SourceCodeLine = 144;
             // One push switches every output at once. Here 1 means on and 0 means off.
-            SYROTEC . SetDoAll (  (ushort) ( 1 ) ) ; 
+            SYROTEC . SetDoAll (  1 ) ; 
             
             
         }
@@ -366,7 +366,7 @@ object DO_ALL_OFF_OnPush_1 ( Object __EventInfo__ )
         {
             SplusExecutionContext __context__ = SplusThreadStartCode(__SignalEventArg__);
             __context__.SourceCodeLine = 149;
-            SYROTEC . SetDoAll (  (ushort) ( 0 ) ) ; 
+            SYROTEC . SetDoAll (  0 ) ; 
             
             
         }
@@ -392,7 +392,7 @@ object DO_ON_OnPush_2 ( Object __EventInfo__ )
             // InOutArray.
             INDEX = (ushort) ( Functions.GetLastModifiedArrayIndex( __SignalEventArg__ ) ) ; 
             __context__.SourceCodeLine = 156;
-            SYROTEC . SetDo (  (ushort) ( INDEX ), (ushort)( 1 ) ) ; 
+            SYROTEC . SetDo (  INDEX, 1 ) ; 
             
             
         }
@@ -415,7 +415,7 @@ object DO_OFF_OnPush_3 ( Object __EventInfo__ )
             __context__.SourceCodeLine = 162;
             INDEX = (ushort) ( Functions.GetLastModifiedArrayIndex( __SignalEventArg__ ) ) ; 
             __context__.SourceCodeLine = 163;
-            SYROTEC . SetDo (  (ushort) ( INDEX ), (ushort)( 0 ) ) ; 
+            SYROTEC . SetDo (  INDEX, 0 ) ; 
             
             
         }
@@ -438,7 +438,7 @@ object DO_TOGGLE_OnPush_4 ( Object __EventInfo__ )
             __context__.SourceCodeLine = 169;
             INDEX = (ushort) ( Functions.GetLastModifiedArrayIndex( __SignalEventArg__ ) ) ; 
             __context__.SourceCodeLine = 170;
-            SYROTEC . SetDoToggle (  (ushort) ( INDEX ) ) ; 
+            SYROTEC . SetDoToggle (  INDEX ) ; 
             __context__.SourceCodeLine = 171;
             // The toggle feedback is inverted here at once rather than waiting for the board. A
             // later single-loop or all-outputs report from the board overwrites it with the real
@@ -468,7 +468,7 @@ object AO_VALUE_OnChange_5 ( Object __EventInfo__ )
             __context__.SourceCodeLine = 178;
             // The new level is read from the AO_VALUE input that changed, and the same 1-based
             // index, from 1 to 32, is passed to SetAo.
-            SYROTEC . SetAo (  (ushort) ( INDEX ), (ushort)( AO_VALUE[ INDEX ] .  UshortValue ) ) ; 
+            SYROTEC . SetAo (  INDEX, AO_VALUE[ INDEX ] .  UshortValue ) ; 
             
             
         }
@@ -488,7 +488,7 @@ object IR_LEARN_OnPush_6 ( Object __EventInfo__ )
             __context__.SourceCodeLine = 183;
             // The learn request takes both IR_ID and IR_TUBE. The result arrives later through the
             // single-loop callback as an IRLEARN packet.
-            SYROTEC . IrLearn (  (ushort) ( IR_ID  .UshortValue ), (ushort)( IR_TUBE  .UshortValue )) ; 
+            SYROTEC . IrLearn (  IR_ID  .UshortValue, IR_TUBE  .UshortValue) ; 
             
             
         }
@@ -507,7 +507,7 @@ object IR_SEND_OnPush_7 ( Object __EventInfo__ )
             SplusExecutionContext __context__ = SplusThreadStartCode(__SignalEventArg__);
             __context__.SourceCodeLine = 188;
             // Only IR_ID is sent; the tube input is not used when sending.
-            SYROTEC . IrSend (  (ushort) ( IR_ID  .UshortValue )) ; 
+            SYROTEC . IrSend (  IR_ID  .UshortValue) ; 
             
             
         }
@@ -525,7 +525,7 @@ object IR_DELETE_OnPush_8 ( Object __EventInfo__ )
         {
             SplusExecutionContext __context__ = SplusThreadStartCode(__SignalEventArg__);
             __context__.SourceCodeLine = 193;
-            SYROTEC . IrDelete (  (ushort) ( IR_ID  .UshortValue )) ; 
+            SYROTEC . IrDelete (  IR_ID  .UshortValue) ; 
             
             
         }
@@ -567,7 +567,7 @@ public override object FunctionMain (  object __obj__ )
             __context__.SourceCodeLine = 209;
             // The IP and port come from the module parameters. The connection is only started
             // after initialization has completed.
-            SYROTEC . Initialize ( IP .ToString(), (int)( PORT  .Value )) ; 
+            SYROTEC . Initialize ( IP .ToString(), PORT  .Value) ; 
             
             
         }
